@@ -101,6 +101,7 @@ namespace Newsbin.Remote.TestClient {
             // 
             this.m_Password.Location = new System.Drawing.Point(469, 16);
             this.m_Password.Name = "m_Password";
+            this.m_Password.Text = global::Newsbin.Remote.TestClient.Properties.Settings.Default.Password;
             this.m_Password.Size = new System.Drawing.Size(138, 20);
             this.m_Password.TabIndex = 7;
             // 
@@ -108,6 +109,7 @@ namespace Newsbin.Remote.TestClient {
             // 
             this.m_Port.Location = new System.Drawing.Point(371, 19);
             this.m_Port.Name = "m_Port";
+            this.m_Port.Text = global::Newsbin.Remote.TestClient.Properties.Settings.Default.Port;
             this.m_Port.Size = new System.Drawing.Size(33, 20);
             this.m_Port.TabIndex = 1;
             // 
@@ -115,6 +117,7 @@ namespace Newsbin.Remote.TestClient {
             // 
             this.m_IPAddress.Location = new System.Drawing.Point(100, 19);
             this.m_IPAddress.Name = "m_IPAddress";
+            this.m_IPAddress.Text = global::Newsbin.Remote.TestClient.Properties.Settings.Default.IPAddress;
             this.m_IPAddress.Size = new System.Drawing.Size(233, 20);
             this.m_IPAddress.TabIndex = 0;
             // 
