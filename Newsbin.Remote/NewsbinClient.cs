@@ -39,10 +39,16 @@ namespace Newsbin.Remote {
         #region Connection
         /// <summary>
         /// Answers the greeting's challenge with the hash of the challenge and the password, so the
-        /// password itself never crosses the wire. A refusal closes the connection.
+        /// password itself never crosses the wire. A refusal closes the connection; a server that
+        /// cannot be reached raises ClientDisconnected alone.
         /// </summary>
         public void Connect() {
-            tcpClient = new TcpClient(address, port);
+            try {
+                tcpClient = new TcpClient(address, port);
+            } catch (SocketException) {
+                ClientDisconnected?.Invoke(this, new ClientDisconnectedEventArgs());
+                return;
+            }
             stream = new BufferedStream(tcpClient.GetStream());
             string challenge = Receive().Substring(4);
             if (Execute(null, Command.Password, Hash(challenge + password)) != null)
@@ -198,6 +204,7 @@ namespace Newsbin.Remote {
         public Task<bool> FindInDownloadListAsync(string text) { return Task.Run(() => FindInDownloadList(text)); }
         public Task<bool> AssembleDownloadAsync(int setId) { return Task.Run(() => AssembleDownload(setId)); }
         public Task<bool> DeleteDownloadAsync(int setId) { return Task.Run(() => DeleteDownload(setId)); }
+        public Task<bool> PauseDownloadAsync(int setId) { return Task.Run(() => PauseDownload(setId)); }
         public Task<bool> ResumeDownloadAsync(int setId) { return Task.Run(() => ResumeDownload(setId)); }
         public Task<bool> DownloadMoveUpAsync(int setId) { return Task.Run(() => DownloadMoveUp(setId)); }
         public Task<bool> DownloadMoveDownAsync(int setId) { return Task.Run(() => DownloadMoveDown(setId)); }
@@ -237,19 +244,25 @@ namespace Newsbin.Remote {
 
         /// <summary>
         /// Sends the command word and its arguments, booleans as 1 or 0, then body when there is
-        /// one, and reads the reply. Returns the reply's text after "200 ", or null when refused.
+        /// one, and reads the reply. Returns the reply's text after "200 ", or null when refused or
+        /// when the server has gone, which also closes the connection.
         /// </summary>
         string Execute(byte[] body, Command command, params object[] arguments) {
             string line = string.Join(" ", new object[] { command }.Concat(arguments).Select(a => a is bool ? ((bool)a ? "1" : "0") : a.ToString()));
             lock (exchange) {
-                byte[] bytes = Encoding.UTF8.GetBytes(line + "\r\n");
-                stream.Write(bytes, 0, bytes.Length);
-                if (body != null)
-                    stream.Write(body, 0, body.Length);
-                stream.Flush();
-                ClientSentCommand?.Invoke(this, new ClientSentCommandEventArgs(line));
-                string response = Receive();
-                return response.StartsWith("200 ") ? response.Substring(4) : null;
+                try {
+                    byte[] bytes = Encoding.UTF8.GetBytes(line + "\r\n");
+                    stream.Write(bytes, 0, bytes.Length);
+                    if (body != null)
+                        stream.Write(body, 0, body.Length);
+                    stream.Flush();
+                    ClientSentCommand?.Invoke(this, new ClientSentCommandEventArgs(line));
+                    string response = Receive();
+                    return response.StartsWith("200 ") ? response.Substring(4) : null;
+                } catch (IOException) {
+                    Close();
+                    return null;
+                }
             }
         }
 

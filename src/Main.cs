@@ -9,7 +9,7 @@ namespace Newsbin.Remote.TestClient {
     public partial class Main : Form {
         /// <summary>
         /// Holds the only connection; it is null until Connect is first pressed, and each Connect
-        /// press replaces it with a new instance.
+        /// press with a numeric port replaces it with a new instance.
         /// </summary>
         NewsbinClient client;
 
@@ -270,8 +270,11 @@ namespace Newsbin.Remote.TestClient {
             // nothing leave it empty.
             lbResponse.Items.Clear();
 
-            // Assumes a command is selected and a client exists. The button is enabled only by
-            // ClientConnected, and a selection is needed to parse here.
+            // Does nothing until a command is selected. A client exists, as the button is enabled
+            // only by ClientConnected.
+            if (lbCommands.SelectedItem == null)
+                return;
+
             Command command = (Command)Enum.Parse(typeof(Command), lbCommands.SelectedItem.ToString());
 
             switch (command) {
@@ -740,7 +743,11 @@ namespace Newsbin.Remote.TestClient {
                     }
                 case Command.PauseDownload:
                     {
-                        client.PauseDownload(GetArgument1AsInt());
+                        if (cbUseAsync.Checked)
+                            await client.PauseDownloadAsync(GetArgument1AsInt());
+                        else
+                            client.PauseDownload(GetArgument1AsInt());
+
                         break;
                     }
                 case Command.ResumeDownload:
@@ -895,7 +902,7 @@ namespace Newsbin.Remote.TestClient {
             // Write settings
             Properties.Settings.Default.IPAddress = m_IPAddress.Text;
             // Port is stored as the raw text and converted only when the client is built below.
-            // Text that is not a number makes Convert.ToInt32 throw.
+            // Text that is not a number is logged and nothing is connected.
             Properties.Settings.Default.Port = m_Port.Text;
             Properties.Settings.Default.Password = m_Password.Text;
             Properties.Settings.Default.UseAsync = cbUseAsync.Checked;
@@ -904,7 +911,12 @@ namespace Newsbin.Remote.TestClient {
             Properties.Settings.Default.Save();
 
             // Connect
-            client = new NewsbinClient(m_IPAddress.Text, Convert.ToInt32(m_Port.Text), m_Password.Text);
+            int port;
+            if (!int.TryParse(m_Port.Text, out port)) {
+                Log("Port is not a number: " + m_Port.Text);
+                return;
+            }
+            client = new NewsbinClient(m_IPAddress.Text, port, m_Password.Text);
             // These handlers are attached to this client instance only. A previous client keeps
             // its own subscriptions.
             client.ClientConnected += new ClientConnectedEventHandler(ClientConnected);

@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Threading;
 using System.Windows.Forms;
 using Newsbin.Remote.TestClient;
@@ -16,10 +18,24 @@ namespace Newsbin.Remote.Tests {
     public class WindowTests : IDisposable {
         readonly int port = NewsbinServer.Program.Start(0, "secret");
         readonly Main window;
+        readonly Context context = new Context();
+
+        /// <summary>
+        /// Posts to the window's thread as Application.Run's context does, and keeps what an async
+        /// void handler throws there.
+        /// </summary>
+        class Context : SynchronizationContext {
+            readonly WindowsFormsSynchronizationContext window = new WindowsFormsSynchronizationContext();
+            public readonly List<Exception> Errors = new List<Exception>();
+
+            public override void Post(SendOrPostCallback callback, object state) {
+                window.Post(s => { try { callback(s); } catch (Exception e) { Errors.Add(e); } }, state);
+            }
+        }
 
         public WindowTests() {
-            // As Application.Run does, so that awaits in the window come back to its thread.
-            SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+            // So that awaits in the window come back to its thread.
+            SynchronizationContext.SetSynchronizationContext(context);
             window = new Main();
             window.Show();
             Find<CheckBox>("cbUseAsync").Checked = false;
@@ -31,9 +47,9 @@ namespace Newsbin.Remote.Tests {
 
         List<string> Items(string name) { return Find<ListBox>(name).Items.Cast<string>().ToList(); }
 
-        void Connect(string password = "secret") {
+        void Connect(string password = "secret", string port = null) {
             Find<TextBox>("m_IPAddress").Text = "127.0.0.1";
-            Find<TextBox>("m_Port").Text = port.ToString();
+            Find<TextBox>("m_Port").Text = port ?? this.port.ToString();
             Find<TextBox>("m_Password").Text = password;
             Find<Button>("bConnect").PerformClick();
         }
@@ -62,10 +78,20 @@ namespace Newsbin.Remote.Tests {
             Assert.Contains("Client connected", Items("lbLog"));
             Assert.DoesNotContain(Items("lbLog"), line => line.Contains("secret"));
             Assert.True(Find<Button>("bExuteCommand").Enabled);
+            Find<Button>("bExuteCommand").PerformClick();
+            Application.DoEvents();
+            Assert.Empty(context.Errors);
         }
 
         [Fact]
-        public void RefusedPasswordDisconnects() {
+        public void RefusedConnectionsDisconnect() {
+            Connect(port: "abc");
+            Assert.Equal(new[] { "Port is not a number: abc" }, Items("lbLog"));
+            TcpListener closed = new TcpListener(IPAddress.Loopback, 0);
+            closed.Start();
+            closed.Stop();
+            Connect(port: ((IPEndPoint)closed.LocalEndpoint).Port.ToString());
+            Assert.Equal("Client disconnected", Items("lbLog").Last());
             Connect("wrong");
             Assert.Contains(Items("lbLog"), line => line.EndsWith("401 Wrong password"));
             Assert.Equal("Client disconnected", Items("lbLog").Last());
@@ -78,6 +104,22 @@ namespace Newsbin.Remote.Tests {
             Connect();
             Find<Button>("bDisconnect").PerformClick();
             Assert.Contains(Items("lbLog"), line => line.EndsWith(") Quit"));
+            Assert.Equal("Client disconnected", Items("lbLog").Last());
+            Assert.True(Find<Button>("bConnect").Enabled);
+
+            // A server that hangs up after the welcome.
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            new Thread(() => {
+                using (TcpClient server = listener.AcceptTcpClient()) {
+                    StreamWriter writer = new StreamWriter(server.GetStream()) { AutoFlush = true };
+                    writer.Write("200 x\r\n");
+                    new StreamReader(server.GetStream()).ReadLine();
+                    writer.Write("200 Welcome\r\n");
+                }
+            }).Start();
+            Connect(port: ((IPEndPoint)listener.LocalEndpoint).Port.ToString());
+            Run("GetStatus");
             Assert.Equal("Client disconnected", Items("lbLog").Last());
             Assert.True(Find<Button>("bConnect").Enabled);
         }
